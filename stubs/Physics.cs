@@ -1,0 +1,223 @@
+// Plain stand-in for Unity's physics, with no physics engine: rigidbodies move by their velocity and
+// drag; colliders are spheres and boxes whose overlaps give the trigger, collision and particle
+// collision messages; the layer matrix is set with Physics.IgnoreLayerCollision.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public class Rigidbody : Component
+    {
+        public Vector3 velocity, angularVelocity;
+        public float mass = 1f, drag;
+        public bool isKinematic, detectCollisions = true;
+        [NonSerialized] internal Vector3 force;
+
+        public Vector3 position { get => transform.position; set => transform.position = value; }
+        public void AddForce(Vector3 force) => this.force += force;
+    }
+
+    public class SpringJoint : Component
+    {
+        public Rigidbody connectedBody;
+    }
+
+    public class Collision
+    {
+        public Collider collider;
+        public GameObject gameObject => collider.gameObject;
+    }
+
+    public abstract class Collider : Component
+    {
+        public bool enabled = true, isTrigger;
+        public Vector3 center;
+
+        public Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>();
+
+        // a collider beside a ParticleSystem stands for the volume its particles fill
+        internal bool ForParticles => owner.components.Any(c => c is ParticleSystem);
+        internal bool Live => enabled && !destroyed && owner.activeInHierarchy && !Engine.IsAsset(owner);
+
+        internal abstract bool Overlaps(Collider other);
+        internal abstract bool Overlaps(Vector3 point, float radius);
+        internal abstract Bounds WorldBounds();
+    }
+
+    public class SphereCollider : Collider
+    {
+        public float radius = 0.5f;
+
+        internal Vector3 WorldCenter => transform.TransformPoint(center);
+        internal float WorldRadius { get { Vector3 s = transform.lossyScale; return radius * Math.Max(Math.Abs(s.x), Math.Max(Math.Abs(s.y), Math.Abs(s.z))); } }
+
+        internal override bool Overlaps(Vector3 point, float r) => (WorldCenter - point).sqrMagnitude <= (WorldRadius + r) * (WorldRadius + r);
+        internal override bool Overlaps(Collider other) => other.Overlaps(WorldCenter, WorldRadius);
+        internal override Bounds WorldBounds() => new Bounds(WorldCenter, Vector3.one * WorldRadius * 2);
+    }
+
+    public class BoxCollider : Collider
+    {
+        public Vector3 size = Vector3.one;
+
+        Vector3 Half => Vector3.Scale(size, transform.lossyScale) / 2;
+
+        internal override bool Overlaps(Vector3 point, float radius)
+        {
+            Vector3 p = Quaternion.Inverse(transform.rotation) * (point - transform.TransformPoint(center)), h = Half;
+            Vector3 d = new Vector3(Math.Max(Math.Abs(p.x) - Math.Abs(h.x), 0), Math.Max(Math.Abs(p.y) - Math.Abs(h.y), 0), Math.Max(Math.Abs(p.z) - Math.Abs(h.z), 0));
+            return d.sqrMagnitude <= radius * radius;
+        }
+
+        internal override bool Overlaps(Collider other)
+        {
+            if (other is SphereCollider s) return Overlaps(s.WorldCenter, s.WorldRadius);
+            Bounds a = WorldBounds(), b = other.WorldBounds();
+            return Math.Abs(a.center.x - b.center.x) <= a.extents.x + b.extents.x
+                && Math.Abs(a.center.y - b.center.y) <= a.extents.y + b.extents.y
+                && Math.Abs(a.center.z - b.center.z) <= a.extents.z + b.extents.z;
+        }
+
+        // the axis-aligned box around the turned box
+        internal override Bounds WorldBounds()
+        {
+            Quaternion r = transform.rotation;
+            Vector3 h = Half, x = r * new Vector3(h.x, 0, 0), y = r * new Vector3(0, h.y, 0), z = r * new Vector3(0, 0, h.z);
+            Vector3 e = new Vector3(Math.Abs(x.x) + Math.Abs(y.x) + Math.Abs(z.x), Math.Abs(x.y) + Math.Abs(y.y) + Math.Abs(z.y), Math.Abs(x.z) + Math.Abs(y.z) + Math.Abs(z.z));
+            return new Bounds(transform.TransformPoint(center), e * 2);
+        }
+    }
+
+    public static class Physics
+    {
+        static readonly int[] ignored = new int[32];
+        static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
+
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+        {
+            if (ignore) { ignored[layer1] |= 1 << layer2; ignored[layer2] |= 1 << layer1; }
+            else { ignored[layer1] &= ~(1 << layer2); ignored[layer2] &= ~(1 << layer1); }
+        }
+
+        static bool Meet(Collider a, Collider b) => (ignored[a.owner.layer] & 1 << b.owner.layer) == 0;
+
+        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask) =>
+            Engine.colliders.Where(c => c.Live && !c.ForParticles && (layerMask & 1 << c.owner.layer) != 0 && c.Overlaps(position, radius)).ToArray();
+
+        internal static void Forget() => touching.RemoveWhere(p => p.Item1.destroyed || p.Item2.destroyed);
+
+        internal static void Step(float dt)
+        {
+            foreach (Rigidbody rb in Engine.bodies.ToArray())
+            {
+                if (rb.destroyed || !rb.owner.activeInHierarchy || Engine.IsAsset(rb.owner)) continue;
+                SpringJoint joint = rb.GetComponent<SpringJoint>();
+                if (joint != null && joint.connectedBody) rb.position = joint.connectedBody.position;
+                else if (!rb.isKinematic)
+                {
+                    rb.velocity = (rb.velocity + rb.force / rb.mass * dt) / (1 + rb.drag * dt);
+                    rb.position += rb.velocity * dt;
+                }
+                rb.force = Vector3.zero;
+            }
+
+            List<(Collider c, Rigidbody rb)> live = new List<(Collider, Rigidbody)>();
+            foreach (Collider c in Engine.colliders)
+            {
+                if (!c.Live || c.ForParticles) continue;
+                Rigidbody rb = c.attachedRigidbody;
+                if (rb == null || rb.detectCollisions) live.Add((c, rb));
+            }
+
+            HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
+            List<(Collider, Collider, string)> events = new List<(Collider, Collider, string)>();
+            for (int i = 0; i < live.Count; i++)
+                for (int j = i + 1; j < live.Count; j++)
+                {
+                    var (a, ra) = live[i];
+                    var (b, rb) = live[j];
+                    if (ra == null && rb == null || ra == rb || !Meet(a, b)) continue;
+                    var key = a.id < b.id ? (a, b) : (b, a);
+                    bool trigger = a.isTrigger || b.isTrigger, was = touching.Contains(key);
+                    if (a.Overlaps(b))
+                    {
+                        now.Add(key);
+                        if (!was) events.Add((a, b, trigger ? "OnTriggerEnter" : "OnCollisionEnter"));
+                        else if (trigger) events.Add((a, b, "OnTriggerStay"));
+                    }
+                    else if (was && trigger) events.Add((a, b, "OnTriggerExit"));
+                }
+            touching = now;
+
+            foreach (ParticleSystem ps in Engine.particleSystems.ToArray())
+            {
+                Collider shape = ps.GetComponent<Collider>();
+                if (!ps.isPlaying || shape == null || !shape.Live) continue;
+                Rigidbody own = shape.attachedRigidbody;
+                foreach (var (c, rb) in live)
+                    if ((own == null || rb != own) && Meet(shape, c) && shape.Overlaps(c))
+                        events.Add((shape, c, "OnParticleCollision"));
+            }
+
+            foreach (var (a, b, message) in events)
+            {
+                if (!a.owner.activeInHierarchy || !b.owner.activeInHierarchy) continue;
+                if (message == "OnParticleCollision") { Engine.SendToObject(a.owner, message, b.owner); continue; }
+                Notify(a, b, message);
+                Notify(b, a, message);
+            }
+        }
+
+        // as in Unity, the message goes to the collider's GameObject and to its rigidbody's
+        static void Notify(Collider self, Collider other, string message)
+        {
+            object arg = message == "OnCollisionEnter" ? new Collision { collider = other } : other;
+            Engine.SendToObject(self.owner, message, arg);
+            Rigidbody rb = self.attachedRigidbody;
+            if (rb != null && rb.owner != self.owner) Engine.SendToObject(rb.owner, message, arg);
+        }
+    }
+
+    public struct NavMeshHit
+    {
+        public Vector3 position;
+    }
+
+    // The arenas are flat: every point is on the navigation mesh.
+    public static class NavMesh
+    {
+        public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int areaMask)
+        {
+            hit = new NavMeshHit { position = sourcePosition };
+            return true;
+        }
+    }
+
+    public class NavMeshAgent : Behaviour
+    {
+        public float speed = 3.5f;
+        [NonSerialized] internal Vector3? destination;
+
+        public bool SetDestination(Vector3 target)
+        {
+            destination = target;
+            return true;
+        }
+
+        // moves in x and z toward the destination, facing where it goes and keeping its height
+        internal static void Step(float dt)
+        {
+            foreach (NavMeshAgent agent in Engine.agents.ToArray())
+            {
+                if (agent.destroyed || !agent.isActiveAndEnabled || agent.destination == null) continue;
+                Transform t = agent.transform;
+                Vector3 to = agent.destination.Value - t.position;
+                to.y = 0;
+                if (to.sqrMagnitude < 1e-8f) continue;
+                t.position = Vector3.MoveTowards(t.position, t.position + to, agent.speed * dt);
+                t.rotation = Quaternion.LookRotation(to);
+            }
+        }
+    }
+}
