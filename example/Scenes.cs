@@ -71,8 +71,8 @@ public static class Scenes
         return component;
     }
 
-    static AudioSource Sound(GameObject go, string clip, bool loop = false) =>
-        Add<AudioSource>(go, s => { s.clip = AudioClip.Create(clip, 22050, 1, 44100, false); s.loop = loop; });
+    static AudioSource Sound(GameObject go, string clip, bool loop = false, int seconds = 1) =>
+        Add<AudioSource>(go, s => { s.clip = AudioClip.Create(clip, seconds * 44100, 1, 44100, false); s.loop = loop; });
 
     static ParticleSystem Effect(GameObject parent, string name, bool playOnAwake = false) =>
         Add<ParticleSystem>(Node(name, parent), p => { p.playOnAwake = playOnAwake; p.duration = 0.5f; });
@@ -93,7 +93,7 @@ public static class Scenes
     static void BuildSplash()
     {
         GameObject sound = Node("SoundControl");
-        Add<SoundControl>(sound, s => { s.audioMixer = Mixer; s.menuMusic = Sound(sound, "MenuMusic", true); s.gameMusic = Sound(sound, "GameMusic", true); });
+        Add<SoundControl>(sound, s => { s.audioMixer = Mixer; s.menuMusic = Sound(sound, "MenuMusic", true, 120); s.gameMusic = Sound(sound, "GameMusic", true, 120); });
 
         GameObject debug = Node("ObjectDebug");
         Add<ObjectDebug>(debug);

@@ -8,14 +8,13 @@ namespace UnityEngine.Advertisements
 
     public static class Advertisement
     {
-        static bool initialized;
-
         // the zones of the ads shown, in order
         public static readonly List<string> shown = new List<string>();
 
         public static bool isSupported => true;
-        public static void Initialize(string appId, bool testMode) => initialized = true;
-        public static bool IsReady(string zoneId) => initialized;
+        public static bool isInitialized { get; private set; }
+        public static void Initialize(string appId, bool testMode) => isInitialized = true;
+        public static bool IsReady(string zoneId) => isInitialized;
         public static void Show(string zoneId) => Show(zoneId, null);
         public static void Show(string zoneId, ShowOptions options) => shown.Add(zoneId);
     }

@@ -90,6 +90,9 @@ namespace UnityEngine
         // audio runs on unscaled time; a clip that is not looping ends after its length
         public bool isPlaying => playing && clip != null && (loop || Time.unscaledNow - startedAt < clip.length);
 
+        // the playback position in seconds
+        public float time => isPlaying ? (float)((Time.unscaledNow - startedAt) % clip.length) : 0f;
+
         public void Play() { playing = true; startedAt = Time.unscaledNow; }
         public void Stop() => playing = false;
 
