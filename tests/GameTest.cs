@@ -90,12 +90,21 @@ public abstract class GameTest : IDisposable
     protected static EnemyControl Enemies => Object.FindObjectsOfType<EnemyControl>().Single();
     protected static GameObject[] Tagged(string tag) => GameObject.FindGameObjectsWithTag(tag);
 
-    protected static void StartGame(float seconds = 0.2f)
+    // a quiet game spawns no enemies but those the test places
+    protected static void StartGame(float seconds = 0.2f, bool quiet = false)
     {
         SceneManager.LoadScene("Splash");
         SceneManager.LoadScene("TwinDimensions");
+        Enemies.enabled = !quiet;
         Wait(seconds);
     }
+
+    protected static Projectile[] Shots(string name = "Projectile") =>
+        Object.FindObjectsOfType<Projectile>().Where(p => p.name.StartsWith(name)).ToArray();
+
+    protected static Portal PortalIn(int dimension) => Object.FindObjectsOfType<Portal>().Single(p => p.transform.position.y < 10 == (dimension == 0));
+
+    protected static void Kill(Enemy enemy) => enemy.TakeDamage(enemy.maxHealth);
 
     // the prefab a spawner of the scene spawns, whose name starts so
     protected static GameObject EnemyPrefab(string name) =>
