@@ -164,8 +164,6 @@ namespace UnityEngine
         }
 
         static byte To(float f) => (byte)Math.Round(Math.Clamp(f, 0f, 1f) * 255);
-
-        public override string ToString() => $"RGBA({r}, {g}, {b}, {a})";
     }
 
     public struct Bounds

@@ -22,7 +22,7 @@ namespace UnityEngine
         public bool enabled = true;
         Material instance;
 
-        public Material material { get => instance ??= new Material { name = name }; set => instance = value; }
+        public Material material => instance ??= new Material { name = name };
 
         // meshes are unit cubes: the bounds follow the transform's position and scale
         public Bounds bounds => new Bounds(transform.position, transform.lossyScale);
@@ -35,7 +35,6 @@ namespace UnityEngine
         readonly Vector3[] positions = new Vector3[2];
 
         public void SetPosition(int index, Vector3 position) => positions[index] = position;
-        public Vector3 GetPosition(int index) => positions[index];
     }
 
     public class Camera : Behaviour { }

@@ -26,7 +26,6 @@ namespace UnityEngine
     public class Collision
     {
         public Collider collider;
-        public GameObject gameObject => collider.gameObject;
     }
 
     public abstract class Collider : Component
