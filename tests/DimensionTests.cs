@@ -25,7 +25,9 @@ public class DimensionTests : GameTest
         StartGame(3.1f, true);
         Object.Instantiate(DimensionDestroyEffect);
         Assert.All(SpawnersIn("Dimension1"), s => Assert.False(s.enabled));
+        Vector3[] obstacles = Tagged("NavMeshObstacle").Select(o => o.transform.position).ToArray();
         Travel(0);
+        Assert.Equal(obstacles, Tagged("NavMeshObstacle").Select(o => o.transform.position).ToArray());
         Assert.Equal(PortalIn(1).transform.position, Player.transform.position);
         Assert.Equal(PortalIn(1).transform.position + new Vector3(0, 15, 0), GameObject.FindGameObjectWithTag("MainCamera").transform.position);
         Assert.True(Object.FindObjectsOfType<PortalTravelEffect>().Single().effect.GetComponent<ParticleSystem>().isPlaying);
@@ -82,6 +84,7 @@ public class DimensionTests : GameTest
         DimensionBomb bomb = Object.FindObjectsOfType<DimensionBomb>().Single();
         Assert.Equal(0, bomb.transform.position.y);
         Enemy enemy = SpawnEnemy("LineMover", new Vector3(10, 0, 10));
+        Enemy elsewhere = SpawnEnemy("LineMover", new Vector3(10, 20, 10));
         Wait(1.6f);
         Material arena = Find<Renderer>("Arena0").material;
         Color rim = arena.GetColor("_RimColor");
@@ -89,11 +92,13 @@ public class DimensionTests : GameTest
         Vector3 portal = PortalIn(0).transform.position;
 
         bomb.TakeDamage(bomb.health);
+        bomb.TakeDamage(1);
         Assert.Equal(100, Score.GetScore());
         Assert.Single(Tagged("DimensionDestroyEffect"));
         Wait(3);
         Assert.False(bomb);
         Assert.False(enemy.gameObject.activeSelf);
+        Assert.True(elsewhere.gameObject.activeSelf);
         Color faded = arena.GetColor("_RimColor");
         Assert.True(faded.r < rim.r || faded.b < rim.b);
 

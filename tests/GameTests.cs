@@ -152,6 +152,26 @@ public class GameTests : GameTest
     }
 
     [Fact]
+    public void WormTailPiecesTurnLineMoversAndReturnToThePoolWhenTheWormDies()
+    {
+        StartGame(0.1f, true);
+        Enemy worm = SpawnEnemy("Worm", new Vector3(0, 0, 5));
+        worm.GetComponent<NavMeshAgent>().enabled = false;
+        Enemy line = SpawnEnemy("LineMover", new Vector3(0, 0, 2.6f));
+        Wait(2);
+        Assert.InRange(Tagged("WormEnemyTailTrigger").Length, 2, 3);
+        Assert.Equal(new Vector3(0, 0, 4), Tagged("WormEnemyTailTrigger")[0].transform.position);
+        Wait(1);
+        Assert.Equal(180, line.transform.eulerAngles.y, 1);
+
+        Kill(worm);
+        Wait(0.4f);
+        Assert.NotEmpty(Tagged("WormEnemyTailTrigger"));
+        Wait(0.2f);
+        Assert.Empty(Tagged("WormEnemyTailTrigger"));
+    }
+
+    [Fact]
     public void HUDFollowsTheGameTheFPSCounterAndTheDebugOverlay()
     {
         Application.targetFrameRate = 60;
