@@ -95,7 +95,13 @@ namespace UnityEngine
             if (wereActive != null) Engine.Deactivate(wereActive);
         }
 
-        public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
+        public T GetComponent<T>()
+        {
+            foreach (Component c in components)
+                if (c is T found) return found;
+            return default;
+        }
+
         public T[] GetComponents<T>() => components.OfType<T>().ToArray();
         public T GetComponentInChildren<T>() => Engine.Tree(this, false).OfType<T>().FirstOrDefault();
         public T[] GetComponentsInChildren<T>() => Engine.Tree(this, false).OfType<T>().ToArray();

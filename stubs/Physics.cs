@@ -36,7 +36,7 @@ namespace UnityEngine
         public Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>();
 
         // a collider beside a ParticleSystem stands for the volume its particles fill
-        internal bool ForParticles => owner.components.Any(c => c is ParticleSystem);
+        internal bool ForParticles => owner.GetComponent<ParticleSystem>() != null;
         internal bool Live => enabled && !destroyed && owner.activeInHierarchy && !Engine.IsAsset(owner);
 
         internal abstract bool Overlaps(Collider other);
@@ -72,10 +72,7 @@ namespace UnityEngine
         internal override bool Overlaps(Collider other)
         {
             if (other is SphereCollider s) return Overlaps(s.WorldCenter, s.WorldRadius);
-            Bounds a = WorldBounds(), b = other.WorldBounds();
-            return Math.Abs(a.center.x - b.center.x) <= a.extents.x + b.extents.x
-                && Math.Abs(a.center.y - b.center.y) <= a.extents.y + b.extents.y
-                && Math.Abs(a.center.z - b.center.z) <= a.extents.z + b.extents.z;
+            return Physics.Touch(WorldBounds(), other.WorldBounds());
         }
 
         // the axis-aligned box around the turned box
@@ -101,6 +98,11 @@ namespace UnityEngine
 
         static bool Meet(Collider a, Collider b) => (ignored[a.owner.layer] & 1 << b.owner.layer) == 0;
 
+        internal static bool Touch(Bounds a, Bounds b) =>
+            Math.Abs(a.center.x - b.center.x) <= a.extents.x + b.extents.x
+            && Math.Abs(a.center.y - b.center.y) <= a.extents.y + b.extents.y
+            && Math.Abs(a.center.z - b.center.z) <= a.extents.z + b.extents.z;
+
         public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask) =>
             Engine.colliders.Where(c => c.Live && !c.ForParticles && (layerMask & 1 << c.owner.layer) != 0 && c.Overlaps(position, radius)).ToArray();
 
@@ -121,40 +123,49 @@ namespace UnityEngine
                 rb.force = Vector3.zero;
             }
 
-            List<(Collider c, Rigidbody rb)> live = new List<(Collider, Rigidbody)>();
+            // colliders sorted by layer, each with its rigidbody and the box around it
+            List<(Collider c, Rigidbody rb, Bounds box)> live = new List<(Collider, Rigidbody, Bounds)>();
+            List<(Collider c, Rigidbody rb, Bounds box)>[] byLayer = new List<(Collider, Rigidbody, Bounds)>[32];
             foreach (Collider c in Engine.colliders)
             {
                 if (!c.Live || c.ForParticles) continue;
                 Rigidbody rb = c.attachedRigidbody;
-                if (rb == null || rb.detectCollisions) live.Add((c, rb));
+                if (rb is not null && !rb.detectCollisions) continue;
+                live.Add((c, rb, c.WorldBounds()));
+                (byLayer[c.owner.layer] ??= new List<(Collider, Rigidbody, Bounds)>()).Add(live[^1]);
             }
 
             HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
             List<(Collider, Collider, string)> events = new List<(Collider, Collider, string)>();
-            for (int i = 0; i < live.Count; i++)
-                for (int j = i + 1; j < live.Count; j++)
+            for (int la = 0; la < 32; la++)
+                for (int lb = la; lb < 32; lb++)
                 {
-                    var (a, ra) = live[i];
-                    var (b, rb) = live[j];
-                    if (ra == null && rb == null || ra == rb || !Meet(a, b)) continue;
-                    var key = a.id < b.id ? (a, b) : (b, a);
-                    bool trigger = a.isTrigger || b.isTrigger, was = touching.Contains(key);
-                    if (a.Overlaps(b))
-                    {
-                        now.Add(key);
-                        if (!was) events.Add((a, b, trigger ? "OnTriggerEnter" : "OnCollisionEnter"));
-                        else if (trigger) events.Add((a, b, "OnTriggerStay"));
-                    }
-                    else if (was && trigger) events.Add((a, b, "OnTriggerExit"));
+                    if (byLayer[la] == null || byLayer[lb] == null || (ignored[la] & 1 << lb) != 0) continue;
+                    for (int i = 0; i < byLayer[la].Count; i++)
+                        for (int j = la == lb ? i + 1 : 0; j < byLayer[lb].Count; j++)
+                        {
+                            var (a, ra, boxA) = byLayer[la][i];
+                            var (b, rb, boxB) = byLayer[lb][j];
+                            if (ReferenceEquals(ra, rb) || !Touch(boxA, boxB) || !a.Overlaps(b)) continue;
+                            var key = a.id < b.id ? (a, b) : (b, a);
+                            now.Add(key);
+                            bool trigger = a.isTrigger || b.isTrigger;
+                            if (!touching.Contains(key)) events.Add((a, b, trigger ? "OnTriggerEnter" : "OnCollisionEnter"));
+                            else if (trigger) events.Add((a, b, "OnTriggerStay"));
+                        }
                 }
+            HashSet<Collider> stillLive = live.Select(l => l.c).ToHashSet();
+            foreach (var (a, b) in touching)
+                if (!now.Contains((a, b)) && stillLive.Contains(a) && stillLive.Contains(b) && (a.isTrigger || b.isTrigger))
+                    events.Add((a, b, "OnTriggerExit"));
             touching = now;
 
             foreach (ParticleSystem ps in Engine.particleSystems.ToArray())
             {
-                Collider shape = ps.GetComponent<Collider>();
-                if (!ps.isPlaying || shape == null || !shape.Live) continue;
+                Collider shape = ps.isPlaying ? ps.GetComponent<Collider>() : null;
+                if (shape is null || !shape.Live) continue;
                 Rigidbody own = shape.attachedRigidbody;
-                foreach (var (c, rb) in live)
+                foreach (var (c, rb, _) in live)
                     if ((own == null || rb != own) && Meet(shape, c) && shape.Overlaps(c))
                         events.Add((shape, c, "OnParticleCollision"));
             }
