@@ -191,7 +191,7 @@ public static class Scenes
     {
         GameObject ui = Panel("UI", null);
         ui.tag = "UI";
-        Add<UserInterface>(ui);
+        UserInterface hud = Add<UserInterface>(ui);
         Sound(ui, "Button");
         Label(ui, "Lives", "");
         Label(ui, "Score", "");
@@ -203,20 +203,20 @@ public static class Scenes
         GameObject gameOver = Panel("GameOverScreen", ui, 0, 1000);
         Label(gameOver, "Score", "");
         Label(gameOver, "NewHiScore", "");
-        Button(gameOver, "UpgradePointContinue", ui.GetComponent<UserInterface>().UpgradePointContinue);
+        Button(gameOver, "UpgradePointContinue", hud.UpgradePointContinue);
         Label(gameOver, "NotEnoughUP", "Not enough UP");
         Label(gameOver, "CurrentUP", "");
         Label(gameOver, "UpgradePointsCollected", "");
-        Button(gameOver, "FreeContinue", ui.GetComponent<UserInterface>().FreeContinue);
-        Button(gameOver, "Restart", ui.GetComponent<UserInterface>().Restart);
-        Button(gameOver, "ReturnToMenu", ui.GetComponent<UserInterface>().ReturnToMenu);
+        Button(gameOver, "FreeContinue", hud.FreeContinue);
+        Button(gameOver, "Restart", hud.Restart);
+        Button(gameOver, "ReturnToMenu", hud.ReturnToMenu);
 
         GameObject pause = Panel("PauseScreen", ui, 1500);
-        Button(pause, "HidePauseScreen", ui.GetComponent<UserInterface>().HidePauseScreen);
-        Button(pause, "Restart", ui.GetComponent<UserInterface>().Restart);
-        Button(pause, "ReturnToMenu", ui.GetComponent<UserInterface>().ReturnToMenu);
+        Button(pause, "HidePauseScreen", hud.HidePauseScreen);
+        Button(pause, "Restart", hud.Restart);
+        Button(pause, "ReturnToMenu", hud.ReturnToMenu);
 
-        Button(ui, "ShowPauseScreen", ui.GetComponent<UserInterface>().ShowPauseScreen);
+        Button(ui, "ShowPauseScreen", hud.ShowPauseScreen);
         Add<FPS>(Label(ui, "FPS", "").gameObject);
     }
 
