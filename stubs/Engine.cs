@@ -328,7 +328,6 @@ namespace UnityEngine
             bodies.RemoveAll(o => o.destroyed);
             agents.RemoveAll(o => o.destroyed);
             particleSystems.RemoveAll(o => o.destroyed);
-            Physics.Forget();
         }
 
         // --- the frame ---

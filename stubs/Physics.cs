@@ -106,8 +106,6 @@ namespace UnityEngine
         public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask) =>
             Engine.colliders.Where(c => c.Live && !c.ForParticles && (layerMask & 1 << c.owner.layer) != 0 && c.Overlaps(position, radius)).ToArray();
 
-        internal static void Forget() => touching.RemoveWhere(p => p.Item1.destroyed || p.Item2.destroyed);
-
         internal static void Step(float dt)
         {
             foreach (Rigidbody rb in Engine.bodies.ToArray())
