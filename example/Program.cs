@@ -28,6 +28,7 @@ public static class Program
             if (w[0] == "quit") break;
             if (!Run(w, () => quit)) Console.WriteLine("unknown: " + line.Trim());
         }
+        PlayerPrefs.Save(); // as Unity does when the game quits
     }
 
     static float Number(string s) => float.Parse(s, CultureInfo.InvariantCulture);

@@ -46,15 +46,17 @@ namespace UnityEngine
     public static class PlayerPrefs
     {
         const string File = "PlayerPrefs.txt";
-        static readonly Dictionary<string, object> values = Load();
+        static readonly Dictionary<string, object> values = new Dictionary<string, object>();
 
-        static Dictionary<string, object> Load()
+        static PlayerPrefs() => Load();
+
+        // what a new start reads
+        static void Load()
         {
-            Dictionary<string, object> d = new Dictionary<string, object>();
-            if (!System.IO.File.Exists(File)) return d;
+            values.Clear();
+            if (!System.IO.File.Exists(File)) return;
             foreach (string[] p in System.IO.File.ReadAllLines(File).Select(l => l.Split('\t')).Where(p => p.Length == 3))
-                d[p[0]] = p[1] == "int" ? int.Parse(p[2], CultureInfo.InvariantCulture) : float.Parse(p[2], CultureInfo.InvariantCulture);
-            return d;
+                values[p[0]] = p[1] == "int" ? int.Parse(p[2], CultureInfo.InvariantCulture) : (object)float.Parse(p[2], CultureInfo.InvariantCulture);
         }
 
         public static void Save() => System.IO.File.WriteAllLines(File, values.Select(v =>

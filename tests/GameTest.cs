@@ -56,6 +56,10 @@ public abstract class GameTest : IDisposable
     protected static void SetAdsReady(bool ready) =>
         typeof(Advertisement).GetProperty("isInitialized").SetValue(null, ready);
 
+    // PlayerPrefs as a new start reads them from the file
+    protected static void NewStart() =>
+        typeof(PlayerPrefs).GetMethod("Load", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
+
     protected static void Click(string name) =>
         Object.FindObjectsOfType<Button>().Single(b => b.name == name && b.interactable).onClick.Invoke();
 

@@ -107,6 +107,26 @@ public class MenuTests : GameTest
         Assert.Equal(1, PlayerPrefs.GetInt("FirerateLevel"));
         Assert.False(Clickable("Firerate"));
         Assert.True(Clickable("UPDrops"));
+
+        NewStart();
+        OpenMenu();
+        Click("ShowUpgrades");
+        Assert.Equal("UpgradePoints: 70", TextOf("UpgradePoints"));
+        Assert.Equal("Firerate: 1/10", TextOf("Firerate"));
+        Assert.Equal("UP collect range: 5/5", TextOf("UPCollectRange"));
+    }
+
+    [Fact]
+    public void QuittingSavesWhatWasNotSavedForTheNextStart()
+    {
+        PlayerPrefs.SetInt("FirerateLevel", 3);
+        PlayerPrefs.Save();
+        TextReader input = Console.In;
+        Console.SetIn(new StringReader("click Continue\nclick ShowUpgrades\nclick ResetUpgrades\n"));
+        Program.Main();
+        Console.SetIn(input);
+        NewStart();
+        Assert.False(PlayerPrefs.HasKey("FirerateLevel"));
     }
 
     [Fact]
