@@ -16,7 +16,7 @@ public static class Scenes
 
     static readonly int[][] layersThatMeet =
     {
-        new[] { PlayerLayer, 0, EnemyLayer, EnemyShotLayer, RangeLayer, WormTailLayer },
+        new[] { PlayerLayer, 0, EnemyLayer, EnemyShotLayer, RangeLayer, WormTailLayer, SolidLayer },
         new[] { EnemyLayer, ShotLayer, RangeLayer, TailPieceLayer, SolidLayer, FlamethrowerLayer },
         new[] { UPTriggerLayer, UPLayer },
         new[] { EnemyShotLayer, SolidLayer, TailPieceLayer },
@@ -154,6 +154,8 @@ public static class Scenes
         GameObject dimension1 = Node("Dimension1", tag: "Dimension1");
         Add<MeshRenderer>(Node("Arena0", dimension0, position: new Vector3(0, -0.5f, 0)));
         Add<MeshRenderer>(Node("Arena1", dimension1, position: new Vector3(0, 19.5f, 0)));
+        Walls(dimension0, 0);
+        Walls(dimension1, 20);
 
         GameObject[][] spawners = Spawners();
         Add<LevelBuilder>(Node("LevelBuilder", tag: "LevelBuilder"), l =>
@@ -185,6 +187,17 @@ public static class Scenes
         Add<PortalTravelEffect>(camera, p => p.effect = travelEffect);
 
         BuildHUD();
+    }
+
+    // solid edges around the 28 x 28 arena that LevelBuilder fills
+    static void Walls(GameObject dimension, float y)
+    {
+        foreach ((float x, float z) in new[] { (14.5f, 0f), (-14.5f, 0f), (0f, 14.5f), (0f, -14.5f) })
+        {
+            GameObject wall = Node("ArenaWall", dimension, "Obstacle", SolidLayer, new Vector3(x, y, z));
+            wall.transform.localScale = x == 0 ? new Vector3(30, 2, 1) : new Vector3(1, 2, 30);
+            Add<BoxCollider>(wall);
+        }
     }
 
     static void BuildHUD()

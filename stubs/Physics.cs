@@ -1,6 +1,7 @@
 // Plain stand-in for Unity's physics, with no physics engine: rigidbodies move by their velocity and
-// drag; colliders are spheres and boxes whose overlaps give the trigger, collision and particle
-// collision messages; the layer matrix is set with Physics.IgnoreLayerCollision.
+// drag, and a solid collider pushes a moving body back out; colliders are spheres and boxes whose
+// overlaps give the trigger, collision and particle collision messages; the layer matrix is set with
+// Physics.IgnoreLayerCollision.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -42,6 +43,8 @@ namespace UnityEngine
         internal abstract bool Overlaps(Collider other);
         internal abstract bool Overlaps(Vector3 point, float radius);
         internal abstract Bounds WorldBounds();
+        // the shortest move that takes a sphere out of this collider; zero when they do not overlap
+        internal abstract Vector3 PushOut(Vector3 point, float radius);
     }
 
     public class SphereCollider : Collider
@@ -54,6 +57,13 @@ namespace UnityEngine
         internal override bool Overlaps(Vector3 point, float r) => (WorldCenter - point).sqrMagnitude <= (WorldRadius + r) * (WorldRadius + r);
         internal override bool Overlaps(Collider other) => other.Overlaps(WorldCenter, WorldRadius);
         internal override Bounds WorldBounds() => new Bounds(WorldCenter, Vector3.one * WorldRadius * 2);
+
+        internal override Vector3 PushOut(Vector3 point, float r)
+        {
+            Vector3 d = point - WorldCenter;
+            float depth = WorldRadius + r - d.magnitude;
+            return depth <= 0 ? Vector3.zero : (d == Vector3.zero ? Vector3.forward : d.normalized) * depth;
+        }
     }
 
     public class BoxCollider : Collider
@@ -67,6 +77,20 @@ namespace UnityEngine
             Vector3 p = Quaternion.Inverse(transform.rotation) * (point - transform.TransformPoint(center)), h = Half;
             Vector3 d = new Vector3(Math.Max(Math.Abs(p.x) - Math.Abs(h.x), 0), Math.Max(Math.Abs(p.y) - Math.Abs(h.y), 0), Math.Max(Math.Abs(p.z) - Math.Abs(h.z), 0));
             return d.sqrMagnitude <= radius * radius;
+        }
+
+        internal override Vector3 PushOut(Vector3 point, float radius)
+        {
+            Vector3 p = Quaternion.Inverse(transform.rotation) * (point - transform.TransformPoint(center)), h = Half;
+            h = new Vector3(Math.Abs(h.x), Math.Abs(h.y), Math.Abs(h.z));
+            Vector3 d = p - new Vector3(Math.Clamp(p.x, -h.x, h.x), Math.Clamp(p.y, -h.y, h.y), Math.Clamp(p.z, -h.z, h.z));
+            if (d.sqrMagnitude >= radius * radius) return Vector3.zero;
+            if (d != Vector3.zero) return transform.rotation * (d.normalized * (radius - d.magnitude));
+            // the centre is inside: out through the nearest face
+            Vector3 depth = new Vector3(h.x - Math.Abs(p.x), h.y - Math.Abs(p.y), h.z - Math.Abs(p.z)) + Vector3.one * radius;
+            Vector3 push = depth.x <= depth.y && depth.x <= depth.z ? new Vector3(p.x < 0 ? -depth.x : depth.x, 0, 0)
+                : depth.z <= depth.y ? new Vector3(0, 0, p.z < 0 ? -depth.z : depth.z) : new Vector3(0, p.y < 0 ? -depth.y : depth.y, 0);
+            return transform.rotation * push;
         }
 
         internal override bool Overlaps(Collider other)
@@ -148,6 +172,7 @@ namespace UnityEngine
                             var key = a.id < b.id ? (a, b) : (b, a);
                             now.Add(key);
                             bool trigger = a.isTrigger || b.isTrigger;
+                            if (!trigger) { Solid(a, ra, b); Solid(b, rb, a); }
                             if (!touching.Contains(key)) events.Add((a, b, trigger ? "OnTriggerEnter" : "OnCollisionEnter"));
                             else if (trigger) events.Add((a, b, "OnTriggerStay"));
                         }
@@ -177,6 +202,18 @@ namespace UnityEngine
             }
         }
 
+        // a moving body is pushed out of a solid collider and loses the part of its velocity that goes into it
+        static void Solid(Collider self, Rigidbody body, Collider other)
+        {
+            if (body is null || body.isKinematic || self is not SphereCollider sphere) return;
+            Vector3 push = other.PushOut(sphere.WorldCenter, sphere.WorldRadius);
+            if (push == Vector3.zero) return;
+            body.position += push;
+            Vector3 n = push.normalized;
+            float into = Vector3.Dot(body.velocity, n);
+            if (into < 0) body.velocity -= n * into;
+        }
+
         // as in Unity, the message goes to the collider's GameObject and to its rigidbody's
         static void Notify(Collider self, Collider other, string message)
         {
@@ -192,13 +229,23 @@ namespace UnityEngine
         public Vector3 position;
     }
 
-    // The arenas are flat: every point is on the navigation mesh.
+    // The arenas are flat: the navigation mesh is every point but those inside the boxes of the obstacles.
     public static class NavMesh
     {
         public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int areaMask)
         {
-            hit = new NavMeshHit { position = sourcePosition };
-            return true;
+            Vector3 source = sourcePosition;
+            Bounds[] boxes = Engine.colliders.Where(c => c.Live && (c.CompareTag("NavMeshObstacle") || c.CompareTag("Obstacle")))
+                .Select(c => c.WorldBounds()).Where(b => Math.Abs(b.center.y - source.y) <= b.extents.y).ToArray();
+            // the nearest point off the boxes is the source itself or lies on their sides, where they cross
+            float[] xs = boxes.SelectMany(b => new[] { b.center.x - b.extents.x, b.center.x + b.extents.x }).Append(source.x).ToArray();
+            float[] zs = boxes.SelectMany(b => new[] { b.center.z - b.extents.z, b.center.z + b.extents.z }).Append(source.z).ToArray();
+            Vector3[] nearest = xs.SelectMany(x => zs.Select(z => new Vector3(x, source.y, z)))
+                .Where(p => (p - source).sqrMagnitude <= maxDistance * maxDistance
+                    && !boxes.Any(b => Math.Abs(p.x - b.center.x) < b.extents.x && Math.Abs(p.z - b.center.z) < b.extents.z))
+                .OrderBy(p => (p - source).sqrMagnitude).Take(1).ToArray();
+            hit = new NavMeshHit { position = nearest.Length > 0 ? nearest[0] : source };
+            return nearest.Length > 0;
         }
     }
 

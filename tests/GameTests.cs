@@ -8,6 +8,9 @@ using Object = UnityEngine.Object;
 
 public class GameTests : GameTest
 {
+    static bool OnAnObstacle(Vector3 p) => Tagged("NavMeshObstacle").Select(o => o.GetComponent<Renderer>().bounds)
+        .Any(b => Math.Abs(p.x - b.center.x) < b.extents.x && Math.Abs(p.z - b.center.z) < b.extents.z && Math.Abs(p.y - b.center.y) <= b.extents.y);
+
     [Fact]
     public void LevelColoursBothArenasAndPlacesObstaclesSpawnersPlayerAndPortals()
     {
@@ -29,6 +32,13 @@ public class GameTests : GameTest
         Assert.Equal(0, Player.transform.position.y);
         Assert.Same(PortalIn(1), PortalIn(0).targetPortal);
         Assert.Same(PortalIn(0), PortalIn(1).targetPortal);
+
+        for (int seed = 0; seed < 12; seed++)
+        {
+            UnityEngine.Random.InitState(seed);
+            StartGame(0.1f, true);
+            Assert.False(OnAnObstacle(Player.transform.position) || OnAnObstacle(PortalIn(0).transform.position) || OnAnObstacle(PortalIn(1).transform.position));
+        }
     }
 
     [Fact]
@@ -45,6 +55,33 @@ public class GameTests : GameTest
         Assert.True(Player.transform.position.x > start.x + 2);
         Assert.Equal(1, Player.transform.forward.x, 3);
         Assert.Equal(5, Player.transform.FindChild("UpgradePointTrigger").GetComponent<SphereCollider>().radius);
+
+        foreach ((float x, float z) in new[] { (1f, 0f), (0f, 1f), (-1f, 0f), (0f, -1f) })
+        {
+            Stick("", x, z);
+            Wait(5);
+            Vector3 at = Player.transform.position;
+            Assert.True(Math.Abs(at.x) <= 13.5f && Math.Abs(at.z) <= 13.5f, at.ToString());
+            Assert.False(OnAnObstacle(at + Player.transform.forward * 0.45f), at.ToString());
+        }
+    }
+
+    [Fact]
+    public void ArenaWallsTurnLineMoversAndStopEnemyShots()
+    {
+        StartGame(0.1f, true);
+        foreach (GameObject obstacle in Tagged("NavMeshObstacle")) Object.Destroy(obstacle);
+        Player.transform.position = new Vector3(-10, 0, -10);
+        Enemy line = SpawnEnemy("LineMover", new Vector3(0, 0, 12));
+        EnemyProjectile shot = Object.Instantiate(Resources.FindObjectsOfTypeAll<FireTowardsPlayer>().First().projectile,
+            new Vector3(5, 0, 12), Quaternion.identity).GetComponent<EnemyProjectile>();
+        shot.SetFireDirection(Vector3.forward);
+        Wait(1);
+        Assert.InRange(shot.transform.position.z, 13, 14);
+        Assert.False(shot.gameObject.activeSelf);
+        Wait(4);
+        Assert.Equal(180, line.transform.eulerAngles.y, 1);
+        Assert.True(line.transform.position.z < 13.5f);
     }
 
     [Fact]
@@ -52,7 +89,7 @@ public class GameTests : GameTest
     {
         PlayerPrefs.SetInt("FirerateLevel", 10);
         StartGame(0.1f, true);
-        foreach (GameObject obstacle in Tagged("NavMeshObstacle")) Object.Destroy(obstacle);
+        foreach (GameObject obstacle in Tagged("NavMeshObstacle").Concat(Tagged("Obstacle"))) Object.Destroy(obstacle);
         Enemy target = SpawnEnemy("ShieldGenerator", Player.transform.position + new Vector3(0, 0, 3));
         Wait(1.5f);
         Stick("R", 1, 0);
