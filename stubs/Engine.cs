@@ -342,6 +342,7 @@ namespace UnityEngine
             if (Time.timeScale > 0)
             {
                 Broadcast("FixedUpdate");
+                RunStarts();
                 Physics.Step(Time.fixedDeltaTime);
                 RunStarts();
             }

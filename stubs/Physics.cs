@@ -195,7 +195,7 @@ namespace UnityEngine
 
             foreach (var (a, b, message) in events)
             {
-                if (!a.owner.activeInHierarchy || !b.owner.activeInHierarchy) continue;
+                if (!a.Live || !b.Live) continue;
                 if (message == "OnParticleCollision") { Engine.SendToObject(a.owner, message, b.owner); continue; }
                 Notify(a, b, message);
                 Notify(b, a, message);

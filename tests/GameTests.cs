@@ -186,6 +186,19 @@ public class GameTests : GameTest
         Assert.False(worm.gameObject.activeSelf);
         Assert.Equal("PooledEnemies", worm.transform.parent.name);
         Assert.Equal(0, Enemies.GetEnemiesInScene());
+
+        // a volley of three shots that reach an enemy in the same step kills it once
+        Enemy line = SpawnEnemy("LineMover", Player.transform.position + new Vector3(1.45f, 0, 0));
+        Wait(1.6f);
+        int points = Tagged("UpgradePoint").Length + Score.GetUpgradePoints(), powerUps = Tagged("PowerUp").Length;
+        Stick("R", 1, 0);
+        Wait(1f / 60);
+        Stick("R", 0, 0);
+        Wait(0.2f);
+        Assert.False(line.GetComponent<Collider>().enabled);
+        Assert.Equal("Score: 700", TextOf("Score"));
+        Assert.Equal(points + 2, Tagged("UpgradePoint").Length + Score.GetUpgradePoints());
+        Assert.InRange(Tagged("PowerUp").Length, powerUps, powerUps + 1);
     }
 
     [Fact]
@@ -206,6 +219,12 @@ public class GameTests : GameTest
         Assert.NotEmpty(Tagged("WormEnemyTailTrigger"));
         Wait(0.2f);
         Assert.Empty(Tagged("WormEnemyTailTrigger"));
+
+        Player.transform.position = new Vector3(0, 0, -40);
+        Enemy moving = SpawnEnemy("Worm", new Vector3(0, 0, 0));
+        Wait(30);
+        Vector3 behind = moving.transform.position - moving.transform.forward * 1.5f;
+        Assert.Contains(Tagged("WormEnemyTailTrigger"), p => Vector3.Distance(p.transform.position, behind) < 1.5f);
     }
 
     [Fact]

@@ -54,10 +54,15 @@ public class PlayerTests : GameTest
         Wait(1f / 60);
         Assert.Equal(3, Shots().Count(s => s.GetComponentInChildren<MeshRenderer>().enabled));
 
+        Stick("R", 0, 0);
+        Enemy pointBlank = SpawnEnemy("LineMover", Player.transform.position + new Vector3(1.1f, 0, 0));
+        Wait(1.6f);
         DropAtPlayer("RocketsPowerUp");
-        Wait(0.5f);
+        Wait(0.1f);
+        Stick("R", 1, 0);
+        Wait(0.4f);
         Assert.InRange(Shots("Rocket").Length, 2, 4);
-
+        Assert.False(pointBlank.GetComponent<Collider>().enabled);
         Enemy target = SpawnEnemy("ShieldGenerator", Player.transform.position + new Vector3(4, 0, 0));
         Wait(1.5f);
         Stick("R", 0, 0);
@@ -223,6 +228,8 @@ public class GameOverTests : GameTest
     public void PauseStopsTimeUntilResumed()
     {
         StartGame(1, true);
+        DropAtPlayer("ChronoshieldPowerUp");
+        Wait(0.1f);
         Click("ShowPauseScreen");
         Assert.Equal(0, Time.timeScale);
         float time = Time.time;

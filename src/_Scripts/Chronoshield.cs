@@ -20,6 +20,9 @@ public class Chronoshield : MonoBehaviour
 	
 	private void Update()
 	{
+		if(Time.timeScale == 0f)
+			return;
+		
 		Collider[] nearbyEnemies = Physics.OverlapSphere(playerTransform.position, chronoshieldRange, 512);
 		
 		if(nearbyEnemies.Length > 0)
