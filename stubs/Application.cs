@@ -1,9 +1,11 @@
 // Plain stand-in for Unity's Time, Input, PlayerPrefs, Application, Resources, GUILayout, Debug and
 // SceneManager: what the game and the host that runs it call.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
 
 namespace UnityEngine
 {
@@ -113,7 +115,24 @@ namespace UnityEngine
             return (T[])list;
         }
 
-        public static void UnloadUnusedAssets() { }
+        // lets go of the assets (objects that are neither GameObjects nor components) that no live object's fields refer to
+        public static void UnloadUnusedAssets()
+        {
+            HashSet<Object> used = new HashSet<Object>();
+            foreach (Object o in Engine.objects.Where(o => !o.destroyed && (o is GameObject || o is Component)))
+                for (Type t = o.GetType(); t != null; t = t.BaseType)
+                    foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    {
+                        object value = f.GetValue(o);
+                        if (value is Object asset) used.Add(asset);
+                        else if (value is IEnumerable list and not string) used.UnionWith(list.OfType<Object>());
+                    }
+            foreach (Object o in Engine.objects.Where(o => !o.destroyed && o is not GameObject && o is not Component && !used.Contains(o)))
+            {
+                o.destroyed = true;
+                Engine.changes++;
+            }
+        }
     }
 
     public static class GUILayout

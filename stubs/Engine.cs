@@ -303,6 +303,7 @@ namespace UnityEngine
             foreach (GameObject go in gameObjects.ToArray())
                 if (!go.destroyed && go.transform.parentTransform is null && !go.kept) DestroyNow(go);
             destroys.RemoveAll(d => d.obj is null || d.obj.destroyed);
+            Resources.UnloadUnusedAssets();
             Compact();
             int first = gameObjects.Count;
             loading = true;

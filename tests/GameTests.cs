@@ -242,5 +242,18 @@ public class GameTests : GameTest
         Assert.Equal("60 FPS", TextOf("FPS"));
         Assert.Contains("GameObjects " + Resources.FindObjectsOfTypeAll<GameObject>().Length, GUILayout.labels);
         Assert.Equal(7, GUILayout.labels.Count);
+
+        // the assets of an earlier game are let go: the counts stay as they are after a restart and key S, D
+        string[] assets = GUILayout.labels.Where(l => l.StartsWith("AudioClips") || l.StartsWith("Materials")).ToArray();
+        Click("ShowPauseScreen");
+        Click("Restart");
+        Wait(0.6f);
+        Assert.Equal(assets, GUILayout.labels.Where(l => l.StartsWith("AudioClips") || l.StartsWith("Materials")));
+        Input.PressKey(KeyCode.S);
+        Wait(0.1f);
+        Input.PressKey(KeyCode.D);
+        Wait(0.1f);
+        Assert.Equal(assets, GUILayout.labels.Where(l => l.StartsWith("AudioClips") || l.StartsWith("Materials")));
+        Assert.True(Find<Renderer>("Arena0").material.GetColor("_RimColor").a > 0);
     }
 }
