@@ -235,18 +235,22 @@ namespace UnityEngine
         public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int areaMask)
         {
             Vector3 source = sourcePosition;
-            Bounds[] boxes = Engine.colliders.Where(c => c.Live && (c.CompareTag("NavMeshObstacle") || c.CompareTag("Obstacle")))
-                .Select(c => c.WorldBounds()).Where(b => Math.Abs(b.center.y - source.y) <= b.extents.y).ToArray();
+            Bounds[] boxes = Obstacles().Where(b => Math.Abs(b.center.y - source.y) <= b.extents.y).ToArray();
             // the nearest point off the boxes is the source itself or lies on their sides, where they cross
             float[] xs = boxes.SelectMany(b => new[] { b.center.x - b.extents.x, b.center.x + b.extents.x }).Append(source.x).ToArray();
             float[] zs = boxes.SelectMany(b => new[] { b.center.z - b.extents.z, b.center.z + b.extents.z }).Append(source.z).ToArray();
             Vector3[] nearest = xs.SelectMany(x => zs.Select(z => new Vector3(x, source.y, z)))
-                .Where(p => (p - source).sqrMagnitude <= maxDistance * maxDistance
-                    && !boxes.Any(b => Math.Abs(p.x - b.center.x) < b.extents.x && Math.Abs(p.z - b.center.z) < b.extents.z))
+                .Where(p => (p - source).sqrMagnitude <= maxDistance * maxDistance && On(p, boxes))
                 .OrderBy(p => (p - source).sqrMagnitude).Take(1).ToArray();
             hit = new NavMeshHit { position = nearest.Length > 0 ? nearest[0] : source };
             return nearest.Length > 0;
         }
+
+        internal static Bounds[] Obstacles() =>
+            Engine.colliders.Where(c => c.Live && (c.CompareTag("NavMeshObstacle") || c.CompareTag("Obstacle"))).Select(c => c.WorldBounds()).ToArray();
+
+        internal static bool On(Vector3 p, Bounds[] boxes) =>
+            !boxes.Any(b => Math.Abs(p.x - b.center.x) < b.extents.x && Math.Abs(p.z - b.center.z) < b.extents.z && Math.Abs(p.y - b.center.y) <= b.extents.y);
     }
 
     public class NavMeshAgent : Behaviour
@@ -260,9 +264,11 @@ namespace UnityEngine
             return true;
         }
 
-        // moves in x and z toward the destination, facing where it goes and keeping its height
+        // moves in x and z toward the destination, facing where it goes and keeping its height; it does not
+        // step off the navigation mesh into an obstacle's box, but slides along it
         internal static void Step(float dt)
         {
+            Bounds[] boxes = NavMesh.Obstacles();
             foreach (NavMeshAgent agent in Engine.agents.ToArray())
             {
                 if (agent.destroyed || !agent.isActiveAndEnabled || agent.destination == null) continue;
@@ -270,7 +276,11 @@ namespace UnityEngine
                 Vector3 to = agent.destination.Value - t.position;
                 to.y = 0;
                 if (to.sqrMagnitude < 1e-8f) continue;
-                t.position = Vector3.MoveTowards(t.position, t.position + to, agent.speed * dt);
+                Vector3 p = t.position, next = Vector3.MoveTowards(p, p + to, agent.speed * dt);
+                Vector3 alongX = new Vector3(next.x, p.y, p.z), alongZ = new Vector3(p.x, p.y, next.z);
+                if (NavMesh.On(p, boxes) && !NavMesh.On(next, boxes))
+                    next = NavMesh.On(alongX, boxes) ? alongX : NavMesh.On(alongZ, boxes) ? alongZ : p;
+                t.position = next;
                 t.rotation = Quaternion.LookRotation(to);
             }
         }

@@ -223,6 +223,7 @@ public class GameTests : GameTest
         Player.transform.position = new Vector3(0, 0, -40);
         Enemy moving = SpawnEnemy("Worm", new Vector3(0, 0, 0));
         Wait(30);
+        Assert.True(Math.Abs(moving.transform.position.x) < 14 && Math.Abs(moving.transform.position.z) < 14);
         Vector3 behind = moving.transform.position - moving.transform.forward * 1.5f;
         Assert.Contains(Tagged("WormEnemyTailTrigger"), p => Vector3.Distance(p.transform.position, behind) < 1.5f);
     }
