@@ -245,16 +245,17 @@ public class GameTests : GameTest
         Assert.Equal(7, GUILayout.labels.Count);
 
         // the assets of an earlier game are let go: the counts stay as they are after a restart and key S, D
-        string[] assets = GUILayout.labels.Where(l => l.StartsWith("AudioClips") || l.StartsWith("Materials")).ToArray();
+        string[] Assets() => GUILayout.labels.Where(l => l.StartsWith("AudioClips") || l.StartsWith("Materials")).ToArray();
+        string[] assets = Assets();
         Click("ShowPauseScreen");
         Click("Restart");
         Wait(0.6f);
-        Assert.Equal(assets, GUILayout.labels.Where(l => l.StartsWith("AudioClips") || l.StartsWith("Materials")));
+        Assert.Equal(assets, Assets());
         Input.PressKey(KeyCode.S);
         Wait(0.1f);
         Input.PressKey(KeyCode.D);
         Wait(0.1f);
-        Assert.Equal(assets, GUILayout.labels.Where(l => l.StartsWith("AudioClips") || l.StartsWith("Materials")));
+        Assert.Equal(assets, Assets());
         Assert.True(Find<Renderer>("Arena0").material.GetColor("_RimColor").a > 0);
     }
 }

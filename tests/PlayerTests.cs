@@ -63,6 +63,7 @@ public class PlayerTests : GameTest
         Wait(0.4f);
         Assert.InRange(Shots("Rocket").Length, 2, 4);
         Assert.False(pointBlank.GetComponent<Collider>().enabled);
+
         Enemy target = SpawnEnemy("ShieldGenerator", Player.transform.position + new Vector3(4, 0, 0));
         Wait(1.5f);
         Stick("R", 0, 0);
