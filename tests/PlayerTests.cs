@@ -30,7 +30,9 @@ public class PlayerTests : GameTest
         Assert.True(far.activeSelf);
         Assert.Equal(1, Score.GetUpgradePoints());
         Assert.True(Player.GetComponents<AudioSource>()[4].isPlaying);
-        Assert.Equal(far.transform.position, Object.FindObjectsOfType<ParticleMover>().Single().transform.position, new Vector3Comparer(1.1f));
+        ParticleMover beam = Object.FindObjectsOfType<ParticleMover>().Single();
+        Assert.Equal(far.transform.position, beam.transform.position, new Vector3Comparer(1.1f));
+        Assert.Equal(0, beam.GetComponent<ParticleSystem>().GetParticles(new ParticleSystem.Particle[10]));
     }
 
     [Fact]

@@ -6,7 +6,7 @@ public class ParticleMover : MonoBehaviour
     private Transform startTransform;
     private ParticleSystem.Particle[] particles;
     private ParticleSystem particleSys;
-    public float speed = 1;
+    public float speed = 60;
     public float lerpSpeed = 0.1f;
     private int lerpDirection = 1;
     private float lerp = 0;
@@ -46,10 +46,10 @@ public class ParticleMover : MonoBehaviour
             }
         }
 
-        particleSys.GetParticles(particles);
-        for (int i = 0; i < particles.Length; i++)
+        int count = particleSys.GetParticles(particles);
+        for (int i = 0; i < count; i++)
         {
-            particles[i].position = Vector3.MoveTowards(particles[i].position, target.position, speed);
+            particles[i].position = Vector3.MoveTowards(particles[i].position, target.position, speed * Time.deltaTime);
 
             // When a particle arrives to target, make it disappear so not more than a certain number of particles exist at one time
             if (particles[i].position == target.position)
@@ -58,7 +58,7 @@ public class ParticleMover : MonoBehaviour
             }
         }
 
-        particleSys.SetParticles(particles, particleSys.maxParticles);
+        particleSys.SetParticles(particles, count);
     }
 
     public void SetTarget(Transform target)
