@@ -685,14 +685,21 @@ public class Menu : MonoBehaviour
 	{
 		if (Advertisement.IsReady("rewardedVideoZone"))
 		{
-			Advertisement.Show("rewardedVideoZone", null);
+			Advertisement.Show("rewardedVideoZone", new ShowOptions { resultCallback = result =>
+			{
+				// The reward is only for an ad watched to the end
+				if (result != ShowResult.Finished)
+				{
+					return;
+				}
+				upgradePoints += 300;
+				PlayerPrefs.SetInt("UpgradePoints", upgradePoints);
+				PlayerPrefs.Save();
+				UpdateUpgradeMenu();
+				StartCoroutine(EarnedUPNotification());
+			}});
 		}
 		buttonSound.Play();
-		upgradePoints += 300;
-		PlayerPrefs.SetInt("UpgradePoints", upgradePoints);
-		PlayerPrefs.Save();
-		UpdateUpgradeMenu();
-		StartCoroutine(EarnedUPNotification());
 	}
 
 	IEnumerator EarnedUPNotification()

@@ -29,6 +29,7 @@ public abstract class GameTest : IDisposable
         Time.timeScale = 1;
         UnityEngine.Random.InitState(3);
         Advertisement.shown.Clear();
+        Advertisement.result = ShowResult.Finished;
         Stick("", 0, 0);
         Stick("R", 0, 0);
         Application.logMessageReceived += Log;

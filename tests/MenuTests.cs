@@ -134,9 +134,13 @@ public class MenuTests : GameTest
     {
         OpenMenu();
         Click("ShowUpgrades");
-        Assert.False(GameObject.Find("EarnedUPNotification"));
+        Advertisement.result = ShowResult.Skipped;
         Click("GetMoreUP");
-        Assert.Equal(new[] { "rewardedVideoZone" }, Advertisement.shown);
+        Assert.Equal(0, PlayerPrefs.GetInt("UpgradePoints"));
+        Assert.False(GameObject.Find("EarnedUPNotification"));
+        Advertisement.result = ShowResult.Finished;
+        Click("GetMoreUP");
+        Assert.Equal(new[] { "rewardedVideoZone", "rewardedVideoZone" }, Advertisement.shown);
         Assert.Equal(300, PlayerPrefs.GetInt("UpgradePoints"));
         Assert.Equal("UpgradePoints: 300", TextOf("UpgradePoints"));
         Wait(4.9f);

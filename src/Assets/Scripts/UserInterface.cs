@@ -238,9 +238,12 @@ public class UserInterface : MonoBehaviour {
 
         buttonSound.Play ();
 
-        Advertisement.Show ("rewardedVideoZone");
+        Advertisement.Show ("rewardedVideoZone", new ShowOptions { resultCallback = result => {
 
-        Continue ();
+            if (result == ShowResult.Finished) {
+                Continue ();
+            }
+        }});
     }
 
     void Continue () {
