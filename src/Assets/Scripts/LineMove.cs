@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 public class LineMove : MonoBehaviour {
-    public float speed = 0.01f;
+    public float speed = 0.6f;
 
     private Enemy enemy;
     private Transform enemyTransform;
@@ -18,7 +18,7 @@ public class LineMove : MonoBehaviour {
     {
         if (enemy.CanMove)
         {
-            enemyTransform.Translate(Vector3.forward * speed * Time.timeScale);
+            enemyTransform.Translate(Vector3.forward * speed * Time.deltaTime);
         }
     }
 
