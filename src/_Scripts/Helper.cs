@@ -58,7 +58,9 @@ public class Helper : MonoBehaviour
 		StartCoroutine("FiringCooldown");
 		
 		yield return new WaitForSeconds(0.1f);
-		collider.GetComponentInParent<Enemy>().TakeDamage(damage);
+		// The target may have been destroyed or killed by other fire meanwhile
+		if(collider && collider.enabled)
+			collider.GetComponentInParent<Enemy>().TakeDamage(damage);
 		
 		laser.enabled = false;
 		

@@ -41,7 +41,7 @@ public class PlayerInput : MonoBehaviour
 	{
 		Vector3 leftStickInput = new Vector3(CrossPlatformInputManager.GetAxis("Horizontal"), 0, CrossPlatformInputManager.GetAxis("Vertical"));
 		
-		if(leftStickInput.sqrMagnitude > radialDeadZone && canFire)
+		if(leftStickInput.sqrMagnitude > radialDeadZone && canMove)
 		{
 			if(leftStickInput.sqrMagnitude > 1)
 				leftStickInput = leftStickInput / leftStickInput.magnitude;

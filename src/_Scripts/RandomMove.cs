@@ -13,7 +13,8 @@ public class RandomMove : MonoBehaviour
 	public void ChangePosition()
 	{
 		Vector3 position = new Vector3(Random.Range(-12, 12), transform.position.y, Random.Range(-12, 12));
-		NavMesh.SamplePosition(position, out navMeshHit, 5f, 8);
+		if(!NavMesh.SamplePosition(position, out navMeshHit, 5f, 8))
+			return;
 		transform.position = navMeshHit.position;
 		
 		if(transform.position.y < 10)

@@ -190,14 +190,14 @@ public class LevelBuilder : MonoBehaviour
             dimension0ArenaRenderer.material.SetColor("_ColorTint", tintColors[colorIndex]);
             dimension0ArenaRenderer.material.SetColor("_RimColor", rimColors[colorIndex]);
             // Save this color property to be able to interpolate to black when this dimension gets destroyed
-            dimension0RimColor = tintColors[colorIndex];
+            dimension0RimColor = rimColors[colorIndex];
         }
         else
         {
             dimension1ArenaRenderer.material.SetColor("_ColorTint", tintColors[colorIndex]);
             dimension1ArenaRenderer.material.SetColor("_RimColor", rimColors[colorIndex]);
             // Save this color property to be able to interpolate to black when this dimension gets destroyed
-            dimension1RimColor = tintColors[colorIndex];
+            dimension1RimColor = rimColors[colorIndex];
         }
     }
 
@@ -249,7 +249,10 @@ public class LevelBuilder : MonoBehaviour
         {
             Vector3 randomPosition = new Vector3(Random.Range(-12, 12), 0, Random.Range(-12, 12));           
             NavMeshHit navMeshHit;
-            NavMesh.SamplePosition(randomPosition, out navMeshHit, 5, 8);
+            if (!NavMesh.SamplePosition(randomPosition, out navMeshHit, 5, 8))
+            {
+                yield break;
+            }
             portal0.transform.position = navMeshHit.position;
             portal0.transform.position = new Vector3(portal0.transform.position.x, 0, portal0.transform.position.z);
         }
@@ -257,7 +260,10 @@ public class LevelBuilder : MonoBehaviour
         {
             Vector3 randomPosition = new Vector3(Random.Range(-12, 12), 20, Random.Range(-12, 12));
             NavMeshHit navMeshHit;
-            NavMesh.SamplePosition(randomPosition, out navMeshHit, 5, 8);
+            if (!NavMesh.SamplePosition(randomPosition, out navMeshHit, 5, 8))
+            {
+                yield break;
+            }
             portal1.transform.position = navMeshHit.position;
             portal1.transform.position = new Vector3(portal1.transform.position.x, 20, portal1.transform.position.z);
         }

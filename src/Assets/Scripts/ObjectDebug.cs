@@ -44,7 +44,11 @@ public class ObjectDebug : MonoBehaviour
 
         for (int i = 0; i < o.Length; i++)
         {
-            objs.Add(o[i]);
+            // OnGUI runs several times a frame, so a key press reaches here more than once
+            if (!objs.Contains(o[i]))
+            {
+                objs.Add(o[i]);
+            }
         }
     }
 

@@ -38,7 +38,9 @@ public class RandomNavMeshTarget : MonoBehaviour {
 
     private void ChangeTarget() {
         Vector3 randomPosition = new Vector3(Random.Range(-12, 12), enemyTransform.position.y, Random.Range(-12, 12));
-        NavMesh.SamplePosition(randomPosition, out navMeshHit, 2, 8);
+        if (!NavMesh.SamplePosition(randomPosition, out navMeshHit, 2, 8)) {
+            return; // try another position on the next update
+        }
 
         Vector3 target = navMeshHit.position;
         target = new Vector3(target.x, enemyTransform.position.y, target.z);
