@@ -32,10 +32,10 @@ public class WormEnemyTail : MonoBehaviour {
         pieces = new List<GameObject>();
 
         for (int i = 0; i < pooledPieces; i++) {
-            GameObject proj = Instantiate(tailTrigger);
-            proj.SetActive(false);
+            GameObject piece = Instantiate(tailTrigger);
+            piece.SetActive(false);
 
-            pieces.Add(proj);
+            pieces.Add(piece);
         }
     }
 
